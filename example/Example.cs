@@ -60,6 +60,7 @@ public static class Example
     }
 
     static string Show(GameObject g) {
+        if (g == null) return "no such object";
         var shown = $"{g.name} {(g.activeInHierarchy ? "active" : "inactive")} at {g.transform.position} forward {g.transform.forward}";
         var animator = g.GetComponent<Animator>();
         if (animator != null) shown += $" state {animator.state} speed {animator.speed}";
@@ -133,6 +134,7 @@ public static class Example
         hud.ItemImages = Enumerable.Range(0, 3).Select(i => New("ItemImage" + i, position, canvas).AddComponent<Image>()).ToArray();
         foreach (var image in hud.ItemImages) image.color = Color.clear;
         hud.PauseMenuPanel = New("PauseMenuPanel", position, canvas);
+        hud.PauseMenuPanel.SetActive(false);
         player.AddComponent<Inventory>();
         player.AddComponent<Compass>().Handle = New("Needle", position, canvas).transform;
         player.AddComponent<PauseMenuController>();
