@@ -108,7 +108,7 @@ public static class Example
 
     static InputActionAsset Controls() => InputActionAsset.FromJson(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Controls.inputactions")));
 
-    static void Player(Vector3 position) {
+    static void GroundAndPlayer(Vector3 position) {
         Box(New("Ground", new Vector3(0, -0.5f, 0), null, GroundLayer), new Vector3(200, 1, 200));
         var player = New("Player", position);
         player.tag = "Player";
@@ -142,7 +142,7 @@ public static class Example
 
     // The player starts at the origin facing +z; what it points at stands in a row at z 2.5, every 3 along x.
     static void DreamWorld() {
-        Player(new Vector3(0, 1, 0));
+        GroundAndPlayer(new Vector3(0, 1, 0));
         New("InputHack").AddComponent<WelvavikDirtyInputHack>();
         string[] names = { "Key", "Pillow", "Candle", "Feather" };
         for (var i = 0; i < names.Length; i++) {
@@ -185,7 +185,7 @@ public static class Example
 
     // Two emitters shoot at the mirror's two faces; turned 45 degrees it sends one beam to each catcher.
     static void LightPuzzle() {
-        Player(new Vector3(0, 1, 0));
+        GroundAndPlayer(new Vector3(0, 1, 0));
         var prefabs = New("Prefabs");
         prefabs.SetActive(false);
         var beam = New("Beam", default, prefabs);

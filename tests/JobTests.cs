@@ -102,7 +102,7 @@ public class JobTests
     }
 
     [Fact]
-    public void PointingShowsTheHintAndLookingAwayHidesIt() {
+    public void PointingWithinRangeShowsTheHintAndDroppingItHidesIt() {
         Load("DreamWorld");
         Assert.Equal("Pick up the Key", Find<TMPro.TextMeshProUGUI>("Hint").text);
         Assert.True(Find("Hint").activeSelf);
