@@ -20,10 +20,10 @@ public class Beam : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        layerMask = (LayerMask) int.MaxValue-1;
+        layerMask = int.MaxValue-1;
         //The ray is shooting in the backward direction
         directionVector = -transform.forward;
-        baseScale = new Vector3(1, 1, 1);
+        baseScale = Vector3.one;
         ray = new Ray(transform.position, directionVector);
     }
 
@@ -34,7 +34,7 @@ public class Beam : MonoBehaviour
         ray = new Ray(transform.position, directionVector);
 
         //if the ray hits something
-        if(Physics.Raycast(ray.origin, ray.direction, out hit, Mathf.Infinity, (int) layerMask)){
+        if(Physics.Raycast(ray.origin, ray.direction, out hit, Mathf.Infinity, layerMask)){
             wasHit = true;
             Debug.DrawRay(ray.origin, ray.direction * hit.distance, Color.yellow);
 
@@ -89,13 +89,13 @@ public class Beam : MonoBehaviour
             hitPoint = hit.point;
         }
         float distance = Vector3.Distance(transform.position, hitPoint);
-        transform.localScale = new Vector3(baseScale.x, baseScale.y, baseScale.z * distance * (19f));
+        transform.localScale = new Vector3(baseScale.x, baseScale.y, baseScale.z * distance * 19f);
     }
 
     void CreateNewBeam(){
         //We get the reflection direction for the new beam with the parent position, hit point and parent's normal and then instantiate it.
         Vector3 reflection = Vector3.Reflect(hit.point - transform.position, hit.normal);
-        child = Instantiate(this.gameObject, hit.point, Quaternion.identity);
+        child = Instantiate(gameObject, hit.point, Quaternion.identity);
         child.transform.rotation = Quaternion.LookRotation(reflection);
         child.transform.Rotate(0, 180, 0);
         child.GetComponent<Beam>().UpdateBeamId(beamId+1);
@@ -124,7 +124,7 @@ public class Beam : MonoBehaviour
         }
         child.GetComponent<Beam>().KillChildBeam();
         Debug.Log("Killed: "+child.GetComponent<Beam>().beamId);
-        Destroy(child.gameObject);
+        Destroy(child);
         child = null;
     }
 
