@@ -77,7 +77,7 @@ public class Inventory : MonoBehaviour
 			return;
 		}
 
-		if ((int)Mathf.Sign(delta) > 0)
+		if (Mathf.Sign(delta) > 0)
 		{
         	RotateForward();
 		}
@@ -102,11 +102,11 @@ public class Inventory : MonoBehaviour
 		selectedIndex = (selectedIndex + size - 1) % size;
 		for (var i = size - 1; i > 0 ; --i)
 		{
-			var image = hud.ItemImages[(i + 1) % size].sprite;
+			var sprite = hud.ItemImages[(i + 1) % size].sprite;
 			var color = hud.ItemImages[(i + 1) % size].color;
 			hud.ItemImages[(i + 1) % size].sprite = hud.ItemImages[i].sprite;
 			hud.ItemImages[(i + 1) % size].color = hud.ItemImages[i].color;
-			hud.ItemImages[i].sprite = image;
+			hud.ItemImages[i].sprite = sprite;
 			hud.ItemImages[i].color = color;
 		}
 	}
@@ -116,11 +116,11 @@ public class Inventory : MonoBehaviour
 		selectedIndex = (selectedIndex + 1) % size;
 		for (var i = 0; i < size - 1 ; ++i)
 		{
-			var image = hud.ItemImages[(i + size - 1) % size].sprite;
+			var sprite = hud.ItemImages[(i + size - 1) % size].sprite;
 			var color = hud.ItemImages[(i + size - 1) %size].color;
 			hud.ItemImages[(i + size - 1) % size].sprite = hud.ItemImages[i].sprite;
 			hud.ItemImages[(i + size - 1) % size].color = hud.ItemImages[i].color;
-			hud.ItemImages[i].sprite = image;
+			hud.ItemImages[i].sprite = sprite;
 			hud.ItemImages[i].color = color;
 		}
 	}
