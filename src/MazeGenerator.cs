@@ -25,10 +25,10 @@ public class MazeGenerator : MonoBehaviour {
         var toUnresolve = new List<MazeSegment>();
         foreach (var segment in maze) {
             var distance = (PlayerCamera.transform.position - segment.transform.position).magnitude;
-            var visibile = segment.IsVisible();
-            if (visibile && distance <= GeneratorRadius) {
+            var visible = segment.IsVisible();
+            if (visible && distance <= GeneratorRadius) {
                 toResolve.Add(segment);
-            } else if (!visibile && distance > GeneratorRadius) {
+            } else if (!visible && distance > GeneratorRadius) {
                 toUnresolve.Add(segment);
             }
         }
