@@ -24,11 +24,11 @@ public class RotateObjectWheel : MonoBehaviour
     private void Start(){
         catcher = GetComponent<RayCatcher>();
 
-        GameObject playerInfo = GameObject.FindGameObjectWithTag("Player");
-        player = playerInfo.GetComponent<Transform>();
-        playerMovement = playerInfo.GetComponent<PlayerMovement>();
+        GameObject playerObject = GameObject.FindGameObjectWithTag("Player");
+        player = playerObject.GetComponent<Transform>();
+        playerMovement = playerObject.GetComponent<PlayerMovement>();
 
-        characterController = playerInfo.GetComponent<CharacterController>();
+        characterController = playerObject.GetComponent<CharacterController>();
     }
 
     private void StopInteracting(){
@@ -40,12 +40,12 @@ public class RotateObjectWheel : MonoBehaviour
         isRotating = true;
     }
 
-    private void MovePlayer(Vector3 moveToWards){
-        characterController.Move((moveToWards - player.position) * moveSpeed * Time.deltaTime);
-        if(Vector3.Distance(player.position, moveToWards) <= 0.5){
+    private void MovePlayer(Vector3 moveTowards){
+        characterController.Move((moveTowards - player.position) * moveSpeed * Time.deltaTime);
+        if(Vector3.Distance(player.position, moveTowards) <= 0.5){
             playerReady = !playerReady;
             movingPlayer = false;
-            if(moveToWards == endingPos.position){
+            if(moveTowards == endingPos.position){
                 StopInteracting();
             }else{
                 StartInteracting();
